@@ -1,0 +1,335 @@
+namespace Norlario.Logging
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Configuration;
+    using System.Diagnostics;
+    using System.IO;
+    using System.Threading;
+
+    public class TextLogger : ILogger
+    {
+        private LogFile _l;
+        private int Loops;
+
+        public TextLogger()
+        {
+            _l = new LogFile();
+            Loops = 0;
+        }
+
+        /// <summary>
+        /// Writes only when the level's integer value is at least the configured minimum. A missing
+        /// folder or file is created and the write retried by recursion. Any failure goes to the
+        /// event log and is not rethrown.
+        /// </summary>
+        public bool LogWriter(LogMessage msg)
+        {
+            try
+            {
+                if ((int)msg.Level >= MinLogLevel())
+                {
+                    if (ValidateLogPath(_l.LogPath().ToString()))
+                    {
+                        if (ValidateLogFile(_l.CurrentLogFile()))
+                        {
+                            try
+                            {
+                                StreamWriter sw = File.AppendText(_l.CurrentLogFile());
+
+                                sw.WriteLine(msg.ToString());
+                                sw.Flush();
+                                sw.Close();
+                            }
+                            catch (IOException e)
+                            {
+                                // A lock is detected by matching the exception's message text.
+                                // Each retry waits 10 ms, and the instance counter stops the
+                                // retries after 20 tries.
+                                if (e.Message.Contains("because it is being used by another process."))
+                                {
+                                    Thread.Sleep(10);
+                                    Loops++;
+                                    if (Loops < 20)
+                                    {
+                                        LogWriter(msg);
+                                        Loops = 0;
+                                    }
+                                    else
+                                    {
+                                        throw new Exception("Lock has not been released");
+                                    }
+                                }
+                                else
+                                {
+                                    throw new Exception("File is not locked", e);
+                                }
+                            }
+                        }
+                        else
+                        {
+                            // Close releases the handle from File.Create so the append can open
+                            // the file.
+                            File.Create(_l.CurrentLogFile()).Close();
+
+                            if (ValidateLogFile(_l.CurrentLogFile()))
+                            {
+                                LogWriter(msg);
+                            }
+                            else
+                            {
+                                throw new Exception("Cannot Create File: " + _l.CurrentLogFile());
+                            }
+                        }
+                    }
+                    else
+                    {
+                        Directory.CreateDirectory(_l.LogPath().ToString());
+
+                        if (ValidateLogPath(_l.LogPath().ToString()))
+                        {
+                            LogWriter(msg);
+                        }
+                        else
+                        {
+                            throw new Exception("Cannot Create Directory: " + _l.LogPath());
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                WriteToEventLog(msg, ex);
+            }
+
+            return false;
+        }
+
+        public bool LogWriter(LogLevels LogLevel, LogSeverities LogSeverity, string LogMessage)
+        {
+            return LogWriter(new LogMessage(LogLevel, LogSeverity, LogMessage));
+        }
+
+        public StreamReader LogReader(DateTime LogDate)
+        {
+            return LogReader(_l.LogByDate(LogDate));
+        }
+
+        /// <summary>
+        /// Returns null when the file is missing or cannot be opened. The caller must close the
+        /// reader.
+        /// </summary>
+        public StreamReader LogReader(string Filename)
+        {
+            try
+            {
+                if (ValidateLogFile(Filename))
+                {
+                    return new StreamReader(File.OpenRead(Filename));
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Accepts an enum name, matched case-sensitively, or an integer. A missing or unparsable
+        /// setting gives 0, so every level is written. "Debug" gives 1, and "2" writes only Fatal.
+        /// </summary>
+        private int MinLogLevel()
+        {
+            int MinLevel = 0;
+
+            string Setting = ConfigurationManager.AppSettings.Get("LogLevel");
+            try
+            {
+                if (Enum.IsDefined(typeof(LogLevels), Setting))
+                {
+                    MinLevel = (int)Enum.Parse(typeof(LogLevels), Setting, false);
+                }
+                else
+                {
+                    MinLevel = Int32.Parse(Setting);
+                }
+            }
+            catch (Exception)
+            {
+                MinLevel = 0;
+            }
+
+            return MinLevel;
+        }
+
+        private static bool ValidateLogPath(string LogFile)
+        {
+            // Adds a trailing backslash so a folder given with or without one checks the same
+            // directory.
+            return Directory.Exists(LogFile.EndsWith(@"\") ? LogFile : LogFile.ToString() + @"\");
+        }
+
+        private static bool ValidateLogFile(string LogFile)
+        {
+            return File.Exists(LogFile);
+        }
+
+        /// <summary>
+        /// A line that fails to parse ends the reading, but the messages parsed before it are still
+        /// returned.
+        /// </summary>
+        public Queue<LogMessage> ReadLog(string Filename)
+        {
+            StreamReader s = LogReader(Filename);
+            Queue<LogMessage> Messages = new Queue<LogMessage>();
+
+            if (s != null)
+            {
+                try
+                {
+                    while (true)
+                    {
+                        string l = s.ReadLine();
+
+                        if (l != null)
+                        {
+                            int i;
+                            int p;
+                            int svrti;
+
+                            // The search starts at index 11, inside the time field, so i lands on
+                            // the first character of the level. p is the level's width plus its
+                            // space, and svrti is the severity's width.
+                            i = l.Substring(11).IndexOf(" ") + 12;
+                            p = l.Substring(i).IndexOf(" ") + 1;
+                            svrti = l.Substring(p + i).IndexOf(" ");
+
+                            LogMessage msg = new LogMessage(DateTime.Parse(l.Substring(0, i).Trim()),
+                                (LogLevels)int.Parse(l.Substring(i, p)),
+                                (LogSeverities)int.Parse(l.Substring(p + i, svrti).Trim()),
+                                l.Substring(svrti + p + i).Trim());
+
+                            Messages.Enqueue(msg);
+                        }
+                        else
+                        {
+                            break;
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                }
+
+                s.Close();
+            }
+
+            return Messages;
+        }
+
+        private void WriteToEventLog(LogMessage msg, Exception ex)
+        {
+            // The application name is used as the event source.
+            EventLog.WriteEntry(_l.ApplicationName,
+                "Failed to Write to Log File, Write error was: \n" + ex.Message +
+                "\n Original Error Message was: \n" + msg.ToString());
+        }
+
+        private class LogFile
+        {
+            private string _path;
+
+            /// <summary>
+            /// The path is taken as absolute when the setting contains ":\". Otherwise it is placed
+            /// under the roaming application data folder. A missing or empty setting throws and
+            /// falls back to the fixed folder.
+            /// </summary>
+            public LogFile()
+            {
+                try
+                {
+                    string AppDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                    string LogPath = ConfigurationManager.AppSettings.Get("LogPath");
+
+                    if (LogPath.Contains(@":\"))
+                    {
+                        _path = new string(LogPath.ToCharArray());
+                    }
+                    else if (LogPath.Substring(0, 1).Equals(@"\"))
+                    {
+                        _path = new string((AppDataFolder + LogPath).ToCharArray());
+                    }
+                    else
+                    {
+                        _path = new string((AppDataFolder + @"\" + LogPath).ToCharArray());
+                    }
+                }
+                catch (Exception)
+                {
+                    _path = new string(@"C:\Norlario\Logging\".ToCharArray());
+                }
+            }
+
+            public override string ToString()
+            {
+                return _path.ToString();
+            }
+
+            public string LogPath()
+            {
+                if (!ToString().EndsWith(@"\"))
+                {
+                    return ToString() + @"\";
+                }
+                else
+                {
+                    return ToString();
+                }
+            }
+
+            /// <summary>
+            /// Month, day and year are not padded: month 3 and day 7 give "37" before the
+            /// four-digit year. This must match LogByDate so that today's file can be read by date.
+            /// </summary>
+            public string CurrentLogFile()
+            {
+                return LogPath() + ApplicationName + "-"
+                    + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Year.ToString() + ".log";
+            }
+
+            public string LogByDate(DateTime LogDate)
+            {
+                return LogPath() + ApplicationName + "-" + LogDate.Month.ToString() + LogDate.Day.ToString() +
+                    LogDate.Year.ToString() + ".log";
+            }
+
+            /// <summary>
+            /// Drops the last four characters, then everything from the last remaining dot, so
+            /// "Tool.vshost.exe" gives "Tool". "Tool.exe" has no such dot, so Substring throws and
+            /// the full "Tool.exe" is returned.
+            /// </summary>
+            public string ApplicationName
+            {
+                get
+                {
+                    string s = new string("".ToCharArray());
+                    try
+                    {
+                        s = AppDomain.CurrentDomain.FriendlyName;
+                        return s.Substring(0, s.Substring(0, s.Length - 4).LastIndexOf('.'));
+                    }
+                    catch (Exception)
+                    {
+                        if (s.Length > 0)
+                        {
+                            return s;
+                        }
+
+                        return "Unknown Norlario Application";
+                    }
+                }
+            }
+        }
+    }
+}
