@@ -25,6 +25,7 @@ namespace Norlario.Logging
         /// </summary>
         public bool LogWriter(LogMessage msg)
         {
+            bool written = false;
             try
             {
                 if ((int)msg.Level >= MinLogLevel())
@@ -40,6 +41,7 @@ namespace Norlario.Logging
                                 sw.WriteLine(msg.ToString());
                                 sw.Flush();
                                 sw.Close();
+                                written = true;
                             }
                             catch (IOException e)
                             {
@@ -52,7 +54,7 @@ namespace Norlario.Logging
                                     Loops++;
                                     if (Loops < 20)
                                     {
-                                        LogWriter(msg);
+                                        written = LogWriter(msg);
                                         Loops = 0;
                                     }
                                     else
@@ -74,7 +76,7 @@ namespace Norlario.Logging
 
                             if (ValidateLogFile(_l.CurrentLogFile()))
                             {
-                                LogWriter(msg);
+                                written = LogWriter(msg);
                             }
                             else
                             {
@@ -88,7 +90,7 @@ namespace Norlario.Logging
 
                         if (ValidateLogPath(_l.LogPath().ToString()))
                         {
-                            LogWriter(msg);
+                            written = LogWriter(msg);
                         }
                         else
                         {
@@ -102,7 +104,7 @@ namespace Norlario.Logging
                 WriteToEventLog(msg, ex);
             }
 
-            return false;
+            return written;
         }
 
         public bool LogWriter(LogLevels LogLevel, LogSeverities LogSeverity, string LogMessage)

@@ -82,7 +82,7 @@ namespace Norlario.Network.Messaging
             // unparsable value throws.
             config = ConfigurationManager.OpenExeConfiguration(Application.ExecutablePath);
             _ipAddress = IPAddress.Parse(config.AppSettings.Settings[appConfigKey].Value);
-            Log.GetLogger().LogWriter(LogLevels.None, LogSeverities.Debug, "Initializing PingTarget " + description + " with IP Address " + _ipAddress.ToString());
+            Log.GetLogger().LogWriter(LogLevels.Message, LogSeverities.Debug, "Initializing PingTarget " + description + " with IP Address " + _ipAddress.ToString());
 
         }
         public PingTarget(IPAddress ip, string desc, int fails, int timeout)

@@ -43,10 +43,10 @@ namespace Norlario.Network.Messaging
             // A null reply is only logged, and ReplyHandler is not raised.
             if (reply == null)
             {
-                Log.GetLogger().LogWriter(LogLevels.Log1, LogSeverities.Information, "Null reply at all");
+                Log.GetLogger().LogWriter(LogLevels.Message, LogSeverities.Informational, "Null reply at all");
                 return;
             }
-            Log.GetLogger().LogWriter(LogLevels.Log1, LogSeverities.Information, "Received " + reply.Status + " response from " + reply.Address);
+            Log.GetLogger().LogWriter(LogLevels.Message, LogSeverities.Informational, "Received " + reply.Status + " response from " + reply.Address);
             if (ReplyHandler != null)
                 ReplyHandler(null, e);
             ((AutoResetEvent)e.UserState).Set();

@@ -31,12 +31,12 @@ namespace Norlario.Network.Messaging
             try
             {
                 client = new UdpClient(port);
-                Log.GetLogger().LogWriter(LogLevels.Log1, LogSeverities.Information, "Successfully bound to port " + port);
+                Log.GetLogger().LogWriter(LogLevels.Message, LogSeverities.Informational, "Successfully bound to port " + port);
             }
             catch (Exception ex)
             {
                 Log.GetLogger().LogWriter(LogLevels.Debug, LogSeverities.Error, ex.Message + "\r\n" + ex.StackTrace);
-                Log.GetLogger().LogWriter(LogLevels.Log1, LogSeverities.Information, "Could not bind to port " + port);
+                Log.GetLogger().LogWriter(LogLevels.Message, LogSeverities.Informational, "Could not bind to port " + port);
                 // make sure client is still null if it failed to bind to port
                 return null;
             }
@@ -98,7 +98,7 @@ namespace Norlario.Network.Messaging
             }
             catch (Exception ex)
             {
-                Log.GetLogger().LogWriter(LogLevels.Log1, LogSeverities.Debug, ex.ToString());
+                Log.GetLogger().LogWriter(LogLevels.Message, LogSeverities.Debug, ex.ToString());
             }
             finally
             {
@@ -116,7 +116,7 @@ namespace Norlario.Network.Messaging
             // if port is provided in args, assign it
             if (args != null && args.Length > 0)
                 if (int.TryParse(args[0], out port))
-                    Log.GetLogger().LogWriter(LogLevels.Log1, LogSeverities.Debug, "Listening on port " + port);
+                    Log.GetLogger().LogWriter(LogLevels.Message, LogSeverities.Debug, "Listening on port " + port);
 
             // start the thread and listen for updates
             thread = new Thread(new ThreadStart(StartListener));

@@ -7,6 +7,10 @@ namespace Norlario.Network.Messaging
     public class UDPMulticastSender
     {
         public static int Port;
+        /// <summary>
+        /// Where each datagram goes; the broadcast address unless a caller points it elsewhere.
+        /// </summary>
+        public static IPAddress Address = IPAddress.Broadcast;
         static void Send(string message)
         {
             // Zero or negative falls back to 11000, matching UDP.GROUP_PORT, and the fallback is
@@ -22,7 +26,7 @@ namespace Norlario.Network.Messaging
             byte[] data = Encoding.ASCII.GetBytes(message);
 
             // spedify the endpoint - the address and the port to send to
-            IPEndPoint ep = new IPEndPoint(IPAddress.Broadcast, Port);
+            IPEndPoint ep = new IPEndPoint(Address, Port);
 
             // send the message
             socket.SendTo(data, ep);
