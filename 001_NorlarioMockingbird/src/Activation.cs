@@ -102,11 +102,11 @@ namespace Norlario.Mockingbird
                         if (string.IsNullOrEmpty(installdir) == false)
                             Product.InstallRootDir = installdir;
                     }
+                    else
+                    {
+                        remediate.Add("Cannot find product installation", null);
+                    }
                 }
-            }
-            else
-            {
-                remediate.Add("Cannot find product installation", null);
             }
             var passed = true;
             foreach (var req in Product.Requirements)
@@ -132,7 +132,7 @@ namespace Norlario.Mockingbird
                     {
                         // A failing requirement does not stop the loop; the remaining requirements
                         // are still checked.
-                        Log.GetLogger().LogWriter(LogLevels.INFO, LogSeverities.ERROR, exc.Message + "\r\n" + exc.StackTrace);
+                        Log.GetLogger().LogWriter(LogLevels.Message, LogSeverities.Error, exc.Message + "\r\n" + exc.StackTrace);
                         passed = false;
                     }
                 }

@@ -11,10 +11,10 @@ namespace Norlario.Mockingbird
             return new PositionData()
             {
                 Airspeed = Calc.MetersPerSecondToKnots(FsxData.AirspeedTrue),
-                TrackTrue = new Angle(FsxData.TrackTrue, Angle.MODE.TRUE_NORTH),
-                Latitude = new Latitude(FsxData.Latitude, Angle.MODE.SIGNED_DEGREES),
-                Longitude = new Longitude(FsxData.Longitude, Angle.MODE.SIGNED_DEGREES),
-                MagneticVariation = new Angle(FsxData.MagneticVariation, Angle.MODE.SIGNED_DEGREES),
+                TrackTrue = new Angle(FsxData.TrackTrue, Angle.MODE.DEGREES),
+                Latitude = new Latitude(FsxData.Latitude, Angle.MODE.DEGREES),
+                Longitude = new Longitude(FsxData.Longitude, Angle.MODE.DEGREES),
+                MagneticVariation = new Angle(FsxData.MagneticVariation, Angle.MODE.DEGREES),
                 MetersAboveMsl = FsxData.PlaneAltitude
             };
         }
