@@ -15,7 +15,7 @@ namespace Norlario.Tests
     public class MockingbirdTests : IDisposable
     {
         private const string Uninstall = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\";
-        private static readonly string ProductKey = @"SOFTWARE" + (Environment.Is64BitOperatingSystem ? @"\Wow6432Node" : "") + @"\NorlarioTests";
+        private static readonly string ProductKey = @"SOFTWARE" + (OsUtilities.CurrentOs.Is64BitOperatingSystem ? @"\Wow6432Node" : "") + @"\NorlarioTests";
         private static readonly string ProductFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Activation.xml");
         private readonly string productFileText = File.ReadAllText(ProductFile);
         private readonly List<ActivationResultEventArgs> results = new List<ActivationResultEventArgs>();
