@@ -38,6 +38,14 @@ namespace Norlario.Tests
             Assert.Equal(LogSeverities.Warning, read.Severity);
             Assert.Equal(DateTime.Today, read.Date.Date);
             Assert.True((DateTime.Now - read.Date).TotalMinutes < 1);
+
+            // January 11 and November 1 each have their own file.
+            string january = file.Substring(0, file.LastIndexOf('-') + 1) + "01112026.log";
+            File.WriteAllText(january, "");
+            using (StreamReader reader = Log.GetLogger().LogReader(new DateTime(2026, 1, 11)))
+                Assert.NotNull(reader);
+            Assert.Null(Log.GetLogger().LogReader(new DateTime(2026, 11, 1)));
+            File.Delete(january);
         }
 
         [Fact]
@@ -65,9 +73,14 @@ namespace Norlario.Tests
             try
             {
                 Assert.False(Log.WriteLog(new LogMessage(LogLevels.Fatal, LogSeverities.Fatal, text)));
+
+                // A store where the event source can't be registered, as without elevation.
+                Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:/proc/NorlarioTests");
+                Assert.False(Log.WriteLog(new LogMessage(LogLevels.Fatal, LogSeverities.Fatal, "unregistered source")));
             }
             finally
             {
+                Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local");
                 Directory.Delete(file);
             }
 

@@ -63,7 +63,7 @@ namespace Norlario.Tests
         [Fact]
         public void ValidatedProductIsSavedAndListed()
         {
-            Assert.True(Activation.ValidateProduct(TestProduct("Norlario Test Product", "2.4.0"), false));
+            Assert.True(Activation.ValidateProduct(TestProduct("Norlario Test Product", "2.4.10"), false));
 
             ActivationResultEventArgs result = results.Single();
             Assert.Equal(ActivationEnums.ResultType.SUCCESS, result.Result);
@@ -103,6 +103,11 @@ namespace Norlario.Tests
             Assert.Equal(new[] { "Norlario Mockingbird", "Norlario Test Product" }, results.Select(r => r.Product.Name));
             Assert.Equal(ActivationEnums.ResultType.FAILURE, results[0].Result);
             Assert.Equal(ActivationEnums.ResultType.SUCCESS, results[1].Result);
+
+            // After a downgrade the earlier pass no longer holds.
+            AddUninstallEntry("NorlarioTestRuntime", "Norlario Test Runtime", "2.3");
+            Activation.ValidateAllProducts(true);
+            Assert.Equal(ActivationEnums.ResultType.PARTIAL_SUCCESS, results[3].Result);
         }
 
         [Fact]

@@ -164,18 +164,18 @@ namespace Norlario.Mockingbird
          */
         private static void CheckRequirement(Product Product, Requirement Requirement)
         {
+            // A pass from an earlier check holds only if this check passes again.
+            Requirement.Passed = false;
 
             if (Requirement.Type == ActivationEnums.RequirementType.INSTALLED)
             {
                 var productList = InstalledProgramUtilities.GetInstalledPrograms(Requirement.Name);
                 foreach (var program in productList)
                 {
-                    // Dots are removed and the result is read as an integer, so "2.5.1" becomes
-                    // 251 and "2.4.0" becomes 240. A non-numeric version throws FormatException,
-                    // which the caller catches.
+                    // Versions are compared part by part, so "2.10" is newer than "2.9" and "10.0"
+                    // newer than "2.5.1". A non-numeric version throws, which the caller catches.
                     if (program != null &&
-                        (int.Parse(program.Version.Replace(".", "")) >=
-                        int.Parse(Requirement.MinVersion.Replace(".", ""))))
+                        (ToVersion(program.Version) >= ToVersion(Requirement.MinVersion)))
                     {
                         // Any matching program meeting the minimum passes. A later match
                         // overwrites VersionFound.
@@ -208,6 +208,15 @@ namespace Norlario.Mockingbird
                 }
 
             }
+        }
+
+        /// <summary>
+        /// Missing parts count as zero, so "10" is read as 10.0.0.0 and "2.5" equals "2.5.0".
+        /// </summary>
+        private static Version ToVersion(string VersionText)
+        {
+            var version = new Version(VersionText.Contains(".") ? VersionText : VersionText + ".0");
+            return new Version(version.Major, version.Minor, Math.Max(version.Build, 0), Math.Max(version.Revision, 0));
         }
 
         /// <summary>

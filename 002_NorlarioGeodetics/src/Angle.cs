@@ -120,12 +120,12 @@ namespace Norlario.Geodetics
         }
 
         /// <summary>
-        /// Hashes the stored value in its own unit while Equals compares degrees, so 180 degrees
-        /// and pi radians can compare equal yet hash apart.
+        /// Hashes the value in degrees, as Equals compares it, so 180 degrees and pi radians hash
+        /// alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return angle.GetHashCode();
+            return Degrees.GetHashCode();
         }
 
         public override string ToString()

@@ -182,7 +182,7 @@ namespace Norlario.Geodetics
     /// </summary>
     class ConvergenceException : Exception
     {
-        public ConvergenceException(string str)
+        public ConvergenceException(string str) : base(str)
         {
             Console.WriteLine(str);
         }

@@ -36,11 +36,12 @@ namespace Norlario.Logging
                         {
                             try
                             {
-                                StreamWriter sw = File.AppendText(_l.CurrentLogFile());
-
-                                sw.WriteLine(msg.ToString());
-                                sw.Flush();
-                                sw.Close();
+                                using (StreamWriter sw = File.AppendText(_l.CurrentLogFile()))
+                                {
+                                    sw.WriteLine(msg.ToString());
+                                    sw.Flush();
+                                    sw.Close();
+                                }
                                 written = true;
                             }
                             catch (IOException e)
@@ -232,10 +233,17 @@ namespace Norlario.Logging
 
         private void WriteToEventLog(LogMessage msg, Exception ex)
         {
-            // The application name is used as the event source.
-            EventLog.WriteEntry(_l.ApplicationName,
-                "Failed to Write to Log File, Write error was: \n" + ex.Message +
-                "\n Original Error Message was: \n" + msg.ToString());
+            // The application name is used as the event source. Registering a missing source needs
+            // elevation; when that fails too, the message is lost rather than thrown to the caller.
+            try
+            {
+                EventLog.WriteEntry(_l.ApplicationName,
+                    "Failed to Write to Log File, Write error was: \n" + ex.Message +
+                    "\n Original Error Message was: \n" + msg.ToString());
+            }
+            catch (Exception)
+            {
+            }
         }
 
         private class LogFile
@@ -291,18 +299,18 @@ namespace Norlario.Logging
             }
 
             /// <summary>
-            /// Month, day and year are not padded: month 3 and day 7 give "37" before the
+            /// Month and day are padded to two digits: month 3 and day 7 give "0307" before the
             /// four-digit year. This must match LogByDate so that today's file can be read by date.
             /// </summary>
             public string CurrentLogFile()
             {
                 return LogPath() + ApplicationName + "-"
-                    + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Year.ToString() + ".log";
+                    + DateTime.Now.Month.ToString("00") + DateTime.Now.Day.ToString("00") + DateTime.Now.Year.ToString() + ".log";
             }
 
             public string LogByDate(DateTime LogDate)
             {
-                return LogPath() + ApplicationName + "-" + LogDate.Month.ToString() + LogDate.Day.ToString() +
+                return LogPath() + ApplicationName + "-" + LogDate.Month.ToString("00") + LogDate.Day.ToString("00") +
                     LogDate.Year.ToString() + ".log";
             }
 

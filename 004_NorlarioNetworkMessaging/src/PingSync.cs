@@ -28,6 +28,7 @@ namespace Norlario.Network.Messaging
                 else throw new Exception("Ping target has no IP address or URI");
             }
             catch (Exception) { return null; }
+            finally { ping.Dispose(); }
         }
     }
 }

@@ -18,18 +18,20 @@ namespace Norlario.Network.Messaging
             Port = Port > 0 ? Port : 11000;
            
             // create the socket
-            Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-            // Without the broadcast option, sending to the broadcast address fails.
-            socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 1);
-            
-            // specify the message
-            byte[] data = Encoding.ASCII.GetBytes(message);
+            using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
+                // Without the broadcast option, sending to the broadcast address fails.
+                socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 1);
 
-            // spedify the endpoint - the address and the port to send to
-            IPEndPoint ep = new IPEndPoint(Address, Port);
+                // specify the message
+                byte[] data = Encoding.ASCII.GetBytes(message);
 
-            // send the message
-            socket.SendTo(data, ep);
+                // spedify the endpoint - the address and the port to send to
+                IPEndPoint ep = new IPEndPoint(Address, Port);
+
+                // send the message
+                socket.SendTo(data, ep);
+            }
         }
 
         /// <summary>
