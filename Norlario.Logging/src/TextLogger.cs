@@ -9,12 +9,12 @@ namespace Norlario.Logging
 
     public class TextLogger : ILogger
     {
-        private LogFile _l;
+        private LogFile _logFile;
         private int Loops;
 
         public TextLogger()
         {
-            _l = new LogFile();
+            _logFile = new LogFile();
             Loops = 0;
         }
 
@@ -30,13 +30,13 @@ namespace Norlario.Logging
             {
                 if ((int)msg.Level >= MinLogLevel())
                 {
-                    if (ValidateLogPath(_l.LogPath().ToString()))
+                    if (ValidateLogPath(_logFile.LogPath()))
                     {
-                        if (ValidateLogFile(_l.CurrentLogFile()))
+                        if (ValidateLogFile(_logFile.CurrentLogFile()))
                         {
                             try
                             {
-                                using (StreamWriter sw = File.AppendText(_l.CurrentLogFile()))
+                                using (StreamWriter sw = File.AppendText(_logFile.CurrentLogFile()))
                                 {
                                     sw.WriteLine(msg.ToString());
                                     sw.Flush();
@@ -73,29 +73,29 @@ namespace Norlario.Logging
                         {
                             // Close releases the handle from File.Create so the append can open
                             // the file.
-                            File.Create(_l.CurrentLogFile()).Close();
+                            File.Create(_logFile.CurrentLogFile()).Close();
 
-                            if (ValidateLogFile(_l.CurrentLogFile()))
+                            if (ValidateLogFile(_logFile.CurrentLogFile()))
                             {
                                 written = LogWriter(msg);
                             }
                             else
                             {
-                                throw new Exception("Cannot Create File: " + _l.CurrentLogFile());
+                                throw new Exception("Cannot Create File: " + _logFile.CurrentLogFile());
                             }
                         }
                     }
                     else
                     {
-                        Directory.CreateDirectory(_l.LogPath().ToString());
+                        Directory.CreateDirectory(_logFile.LogPath());
 
-                        if (ValidateLogPath(_l.LogPath().ToString()))
+                        if (ValidateLogPath(_logFile.LogPath()))
                         {
                             written = LogWriter(msg);
                         }
                         else
                         {
-                            throw new Exception("Cannot Create Directory: " + _l.LogPath());
+                            throw new Exception("Cannot Create Directory: " + _logFile.LogPath());
                         }
                     }
                 }
@@ -115,7 +115,7 @@ namespace Norlario.Logging
 
         public StreamReader LogReader(DateTime LogDate)
         {
-            return LogReader(_l.LogByDate(LogDate));
+            return LogReader(_logFile.LogByDate(LogDate));
         }
 
         /// <summary>
@@ -166,11 +166,11 @@ namespace Norlario.Logging
             return MinLevel;
         }
 
-        private static bool ValidateLogPath(string LogFile)
+        private static bool ValidateLogPath(string LogPath)
         {
             // Adds a trailing backslash so a folder given with or without one checks the same
             // directory.
-            return Directory.Exists(LogFile.EndsWith(@"\") ? LogFile : LogFile.ToString() + @"\");
+            return Directory.Exists(LogPath.EndsWith(@"\") ? LogPath : LogPath + @"\");
         }
 
         private static bool ValidateLogFile(string LogFile)
@@ -184,34 +184,33 @@ namespace Norlario.Logging
         /// </summary>
         public Queue<LogMessage> ReadLog(string Filename)
         {
-            StreamReader s = LogReader(Filename);
+            StreamReader reader = LogReader(Filename);
             Queue<LogMessage> Messages = new Queue<LogMessage>();
 
-            if (s != null)
+            if (reader != null)
             {
                 try
                 {
                     while (true)
                     {
-                        string l = s.ReadLine();
+                        string line = reader.ReadLine();
 
-                        if (l != null)
+                        if (line != null)
                         {
-                            int i;
-                            int p;
-                            int svrti;
+                            int levelStart;
+                            int levelWidth;
+                            int severityWidth;
 
-                            // The search starts at index 11, inside the time field, so i lands on
-                            // the first character of the level. p is the level's width plus its
-                            // space, and svrti is the severity's width.
-                            i = l.Substring(11).IndexOf(" ") + 12;
-                            p = l.Substring(i).IndexOf(" ") + 1;
-                            svrti = l.Substring(p + i).IndexOf(" ");
+                            // The search starts at index 11, inside the time field, so levelStart lands
+                            // on the first character of the level; levelWidth counts the space after it.
+                            levelStart = line.Substring(11).IndexOf(" ") + 12;
+                            levelWidth = line.Substring(levelStart).IndexOf(" ") + 1;
+                            severityWidth = line.Substring(levelWidth + levelStart).IndexOf(" ");
 
-                            LogMessage msg = new LogMessage(DateTime.Parse(l.Substring(0, i).Trim()),
-                                (LogLevels)int.Parse(l.Substring(i, p)),
-                                (LogSeverities)int.Parse(l.Substring(p + i, svrti).Trim()),
-                                l.Substring(svrti + p + i).Trim());
+                            LogMessage msg = new LogMessage(DateTime.Parse(line.Substring(0, levelStart).Trim()),
+                                (LogLevels)int.Parse(line.Substring(levelStart, levelWidth)),
+                                (LogSeverities)int.Parse(line.Substring(levelWidth + levelStart, severityWidth).Trim()),
+                                line.Substring(severityWidth + levelWidth + levelStart).Trim());
 
                             Messages.Enqueue(msg);
                         }
@@ -225,7 +224,7 @@ namespace Norlario.Logging
                 {
                 }
 
-                s.Close();
+                reader.Close();
             }
 
             return Messages;
@@ -237,7 +236,7 @@ namespace Norlario.Logging
             // elevation; when that fails too, the message is lost rather than thrown to the caller.
             try
             {
-                EventLog.WriteEntry(_l.ApplicationName,
+                EventLog.WriteEntry(_logFile.ApplicationName,
                     "Failed to Write to Log File, Write error was: \n" + ex.Message +
                     "\n Original Error Message was: \n" + msg.ToString());
             }
@@ -264,26 +263,26 @@ namespace Norlario.Logging
 
                     if (LogPath.Contains(@":\"))
                     {
-                        _path = new string(LogPath.ToCharArray());
+                        _path = LogPath;
                     }
                     else if (LogPath.Substring(0, 1).Equals(@"\"))
                     {
-                        _path = new string((AppDataFolder + LogPath).ToCharArray());
+                        _path = AppDataFolder + LogPath;
                     }
                     else
                     {
-                        _path = new string((AppDataFolder + @"\" + LogPath).ToCharArray());
+                        _path = AppDataFolder + @"\" + LogPath;
                     }
                 }
                 catch (Exception)
                 {
-                    _path = new string(@"C:\Norlario\Logging\".ToCharArray());
+                    _path = @"C:\Norlario\Logging\";
                 }
             }
 
             public override string ToString()
             {
-                return _path.ToString();
+                return _path;
             }
 
             public string LogPath()
@@ -323,7 +322,7 @@ namespace Norlario.Logging
             {
                 get
                 {
-                    string s = new string("".ToCharArray());
+                    string s = "";
                     try
                     {
                         s = AppDomain.CurrentDomain.FriendlyName;
