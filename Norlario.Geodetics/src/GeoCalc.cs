@@ -42,11 +42,11 @@ namespace Norlario.Geodetics
             // First estimate of the arc treats the geodesic as a scaled great circle; the loop
             // then refines it.
             double sigma = s / (b * A);
-            double sigma_P = 2 * System.Math.PI;
+            double sigma_P = 2 * Math.PI;
             double sinSigma = 0, cosSigma = 0, cos2SigmaM = 0, deltaSigma = 0;
             // No iteration cap here, unlike the distance method, so the loop only stops once
             // successive estimates agree within 1e-12.
-            while (System.Math.Abs(sigma - sigma_P) > 1E-12)
+            while (Math.Abs(sigma - sigma_P) > 1E-12)
             {
                 cos2SigmaM = Math.Cos(2 * sigma1 + sigma);
                 sinSigma = Math.Sin(sigma);
@@ -159,20 +159,17 @@ namespace Norlario.Geodetics
         /// <returns></returns>
         public static Angle CalculateBearing(Location loc1, Location loc2)
         {
-            Angle deg_c = new Angle(loc1.Latitude.Radians, Angle.MODE.RADIANS);
-            Angle deg_d = new Angle(loc2.Latitude.Radians, Angle.MODE.RADIANS);
+            double lat1 = loc1.Latitude.Radians;
+            double lat2 = loc2.Latitude.Radians;
 
-            Angle deg_lat1 = new Angle(loc1.Longitude.Radians, Angle.MODE.RADIANS);
-            Angle deg_lat2 = new Angle(loc2.Longitude.Radians, Angle.MODE.RADIANS);
+            double lon1 = loc1.Longitude.Radians;
+            double lon2 = loc2.Longitude.Radians;
 
-            double y = Math.Atan2(Math.Sin(deg_lat2.Radians - deg_lat1.Radians) * Math.Cos(deg_d.Radians),
-                Math.Cos(deg_c.Radians) * Math.Sin(deg_d.Radians) - Math.Sin(deg_c.Radians) * Math.Cos(deg_d.Radians) * Math.Cos(deg_lat2.Radians - deg_lat1.Radians));
-            double n = 2 * Math.PI;
+            double bearing = Math.Atan2(Math.Sin(lon2 - lon1) * Math.Cos(lat2),
+                Math.Cos(lat1) * Math.Sin(lat2) - Math.Sin(lat1) * Math.Cos(lat2) * Math.Cos(lon2 - lon1));
             // The remainder keeps the sign of Atan2, so westward bearings stay negative rather
             // than mapping into 0 to 2 pi.
-            double z = y % n;
-            Angle bear = new Angle(z, Angle.MODE.RADIANS);
-            return bear;
+            return new Angle(bearing % (2 * Math.PI), Angle.MODE.RADIANS);
         }
         #endregion
     }

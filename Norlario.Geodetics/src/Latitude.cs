@@ -93,8 +93,7 @@ namespace Norlario.Geodetics
             int degrees = (int)Math.Abs(this.Degrees);
             double minutes = Math.Abs(this.Degrees) % 1 * 60;
 
-            string strGSP = string.Format("{0} {1}° {2}'", hemisphere, degrees.ToString("00"), minutes.ToString("00.0000"));
-            return strGSP;
+            return string.Format("{0} {1}° {2}'", hemisphere, degrees.ToString("00"), minutes.ToString("00.0000"));
         }
 
         /// <summary>
@@ -109,8 +108,7 @@ namespace Norlario.Geodetics
             // Seconds are the remainder after whole minutes, so the minutes above are truncated
             // rather than rounded, e.g. 45.5125 gives "N 45° 30' 45.0000"".
             double seconds = Math.Abs(this.Degrees) % (1d / 60d) * 3600d;
-            string strDMS = String.Format("{0} {1}° {2}' {3}\"", hemisphere, degrees.ToString("00"), minutes.ToString("00"), seconds.ToString("00.0000"));
-            return strDMS;
+            return String.Format("{0} {1}° {2}' {3}\"", hemisphere, degrees.ToString("00"), minutes.ToString("00"), seconds.ToString("00.0000"));
         }
 
         /// <summary>
@@ -124,8 +122,7 @@ namespace Norlario.Geodetics
             // Subtracting the truncated degrees leaves the same fraction that % 1 gives in the
             // other formats, e.g. 45.5 gives "4530.0000,N".
             double minutes = (Math.Abs(this.Degrees) - degrees) * 60;
-            string strGSP = String.Format("{0}{1},{2}", degrees.ToString("00"), minutes.ToString("00.0000"), hemisphere);
-            return strGSP;
+            return String.Format("{0}{1},{2}", degrees.ToString("00"), minutes.ToString("00.0000"), hemisphere);
         }
     }
 }

@@ -76,9 +76,7 @@ namespace Norlario.Geodetics
             int degrees = (int)Math.Abs(this.Degrees);
             // The fractional degree becomes minutes, e.g. -73.5 gives "W 073° 30.0000'".
             double minutes = Math.Abs(this.Degrees) % 1 * 60;
-            string strDM = string.Format("{0} {1}° {2}'", hemisphere, degrees.ToString("000"), minutes.ToString("00.0000"));
-
-            return strDM;
+            return string.Format("{0} {1}° {2}'", hemisphere, degrees.ToString("000"), minutes.ToString("00.0000"));
         }
 
         /// <summary>
@@ -93,9 +91,7 @@ namespace Norlario.Geodetics
             // Seconds are the remainder after whole minutes, which is why minutes are truncated
             // rather than rounded, e.g. -73.5125 gives 73°, 30' (from 30.75) and 45 seconds.
             double seconds = Math.Abs(this.Degrees) % (1d / 60d) * 3600d;
-            string strDMS = string.Format("{0} {1}° {2}' {3}\"", hemisphere, degrees.ToString("000"), minutes.ToString("00"), seconds.ToString("00.0000"));
-            
-            return strDMS;
+            return string.Format("{0} {1}° {2}' {3}\"", hemisphere, degrees.ToString("000"), minutes.ToString("00"), seconds.ToString("00.0000"));
         }
 
         /// <summary>
@@ -110,9 +106,7 @@ namespace Norlario.Geodetics
 
             // "00" is only a minimum width, so three-digit longitudes print in full, e.g. 120.25
             // gives "12015.0000,E".
-            string strGSP = string.Format("{0}{1},{2}", degrees.ToString("00"), minutes.ToString("00.0000"), hemisphere);
-
-            return strGSP;
+            return string.Format("{0}{1},{2}", degrees.ToString("00"), minutes.ToString("00.0000"), hemisphere);
         }
     }
 }
