@@ -13,9 +13,9 @@ namespace Norlario.Network.Messaging
         public static IPAddress Address = IPAddress.Broadcast;
         static void Send(string message)
         {
-            // Zero or negative falls back to 11000, matching UDP.GROUP_PORT, and the fallback is
-            // written back to the shared field.
-            Port = Port > 0 ? Port : 11000;
+            // Zero or negative falls back to UDP.GROUP_PORT, and the fallback is written back to
+            // the shared field.
+            Port = Port > 0 ? Port : UDP.GROUP_PORT;
            
             // create the socket
             using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
